@@ -81,6 +81,7 @@ namespace Sys
             {
                 System.Console.WriteLine("PCIE9759C_InitDeviceProAD... ");
                 _getch();
+                PCIE9759C.PCIE9759C_ReleaseDevice(hDevice);
                 return;
             }
 
@@ -101,10 +102,11 @@ namespace Sys
 	        {
                 System.Console.WriteLine("StartDeviceAD Error... ");
                 _getch();
+                bStop = true;
 	        }
 
-            // Stops when a key is waiting, or when the inner loop has set bStop. The key is not
-            // consumed.
+            // Stops when a key is waiting, or when a failed start or the inner loop has set bStop.
+            // The key is not consumed.
             while (!bStop && _kbhit() == 0)
             {
                 // The bool result is ignored. Whether data arrived is judged only by
