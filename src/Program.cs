@@ -23,7 +23,7 @@ namespace Sys
             UInt16[] ADBuffer = new UInt16[PCIE9759C.FIFO_IDT7207_LENGTH];
             IntPtr hDevice;
             int DeviceLgcID;
-            PCIE9759C.PCIE9759C_PARA_AD PCIE8554_ADPara = new PCIE9759C.PCIE9759C_PARA_AD();
+            PCIE9759C.PCIE9759C_PARA_AD ADPara = new PCIE9759C.PCIE9759C_PARA_AD();
             UInt32 ulReadADCounts = 0;
             UInt32 ulRetADCounts = 0;
             UInt32 ulAvailADCounts = 0;
@@ -50,34 +50,34 @@ namespace Sys
             InputRangeIndex = SelectInputRange();
 
             //初始化AD
-            PCIE8554_ADPara.bChannelArray = new System.Int32[PCIE9759C.PCIE9759C_AD_MAX_CHANNELS];
-            PCIE8554_ADPara.RefGround = new System.Int32[PCIE9759C.PCIE9759C_AD_MAX_CHANNELS];
-            PCIE8554_ADPara.InputRange = new System.Int32[PCIE9759C.PCIE9759C_AD_MAX_CHANNELS];
-            PCIE8554_ADPara.bChannelArray[0] = 1;
-            PCIE8554_ADPara.bChannelArray[1] = 1;
-            PCIE8554_ADPara.bChannelArray[2] = 1;
-            PCIE8554_ADPara.bChannelArray[3] = 1;
-            PCIE8554_ADPara.InputRange[0] = InputRangeIndex;
-            PCIE8554_ADPara.InputRange[1] = InputRangeIndex;
-            PCIE8554_ADPara.InputRange[2] = InputRangeIndex;
-            PCIE8554_ADPara.InputRange[3] = InputRangeIndex;
-            PCIE8554_ADPara.RefGround[0] = PCIE9759C.PCIE9759C_REFGND_RSE;
-            PCIE8554_ADPara.RefGround[1] = PCIE9759C.PCIE9759C_REFGND_RSE;
-            PCIE8554_ADPara.RefGround[2] = PCIE9759C.PCIE9759C_REFGND_RSE;
-            PCIE8554_ADPara.RefGround[3] = PCIE9759C.PCIE9759C_REFGND_RSE;
-            PCIE8554_ADPara.Frequency = 100000;
-            PCIE8554_ADPara.TriggerMode = PCIE9759C.PCIE9759C_TRIGMODE_SOFT;
-            PCIE8554_ADPara.TriggerSource = PCIE9759C.PCIE9759C_TRIGSRC_ATR;
-            PCIE8554_ADPara.TriggerType = PCIE9759C.PCIE9759C_TRIGTYPE_EDGE;
-            PCIE8554_ADPara.TriggerDir = PCIE9759C.PCIE9759C_TRIGDIR_NEGATIVE;
-            PCIE8554_ADPara.TrigLevelVolt = 0;
-            PCIE8554_ADPara.TrigWindow = 40;
-            PCIE8554_ADPara.RefClkSrc = PCIE9759C.PCIE9759C_REFCLKSRC_IN;
-            PCIE8554_ADPara.CnvClkSrc = PCIE9759C.PCIE9759C_CNVCLKSRC_IN;
-            PCIE8554_ADPara.bMasterEn = 0;
-            PCIE8554_ADPara.SyncTrigSrc = PCIE9759C.PCIE9759C_SYNCTRIGSRC_TRIGGER0;
+            ADPara.bChannelArray = new System.Int32[PCIE9759C.PCIE9759C_AD_MAX_CHANNELS];
+            ADPara.RefGround = new System.Int32[PCIE9759C.PCIE9759C_AD_MAX_CHANNELS];
+            ADPara.InputRange = new System.Int32[PCIE9759C.PCIE9759C_AD_MAX_CHANNELS];
+            ADPara.bChannelArray[0] = 1;
+            ADPara.bChannelArray[1] = 1;
+            ADPara.bChannelArray[2] = 1;
+            ADPara.bChannelArray[3] = 1;
+            ADPara.InputRange[0] = InputRangeIndex;
+            ADPara.InputRange[1] = InputRangeIndex;
+            ADPara.InputRange[2] = InputRangeIndex;
+            ADPara.InputRange[3] = InputRangeIndex;
+            ADPara.RefGround[0] = PCIE9759C.PCIE9759C_REFGND_RSE;
+            ADPara.RefGround[1] = PCIE9759C.PCIE9759C_REFGND_RSE;
+            ADPara.RefGround[2] = PCIE9759C.PCIE9759C_REFGND_RSE;
+            ADPara.RefGround[3] = PCIE9759C.PCIE9759C_REFGND_RSE;
+            ADPara.Frequency = 100000;
+            ADPara.TriggerMode = PCIE9759C.PCIE9759C_TRIGMODE_SOFT;
+            ADPara.TriggerSource = PCIE9759C.PCIE9759C_TRIGSRC_ATR;
+            ADPara.TriggerType = PCIE9759C.PCIE9759C_TRIGTYPE_EDGE;
+            ADPara.TriggerDir = PCIE9759C.PCIE9759C_TRIGDIR_NEGATIVE;
+            ADPara.TrigLevelVolt = 0;
+            ADPara.TrigWindow = 40;
+            ADPara.RefClkSrc = PCIE9759C.PCIE9759C_REFCLKSRC_IN;
+            ADPara.CnvClkSrc = PCIE9759C.PCIE9759C_CNVCLKSRC_IN;
+            ADPara.bMasterEn = 0;
+            ADPara.SyncTrigSrc = PCIE9759C.PCIE9759C_SYNCTRIGSRC_TRIGGER0;
 
-            if (PCIE9759C.PCIE9759C_InitDeviceAD(hDevice, ref PCIE8554_ADPara) == false)
+            if (PCIE9759C.PCIE9759C_InitDeviceAD(hDevice, ref ADPara) == false)
             {
                 System.Console.WriteLine("PCIE9759C_InitDeviceProAD... ");
                 _getch();
@@ -89,7 +89,7 @@ namespace Sys
             // printed rows.
             uint n = 0;
             for (j = 0; j < PCIE9759C.PCIE9759C_AD_MAX_CHANNELS; j++)
-                if (PCIE8554_ADPara.bChannelArray[j] == 1)
+                if (ADPara.bChannelArray[j] == 1)
                     n++;
 
             // Rounds the request down to a whole number of scans. With n = 4 this gives 32768;
@@ -125,7 +125,7 @@ namespace Sys
                         // CH0..CH3.
                         for (j = ch_n_index; j < PCIE9759C.PCIE9759C_AD_MAX_CHANNELS; j++)
                         {
-                            if (PCIE8554_ADPara.bChannelArray[j] == 1)
+                            if (ADPara.bChannelArray[j] == 1)
                             {
                                 i = j;
                                 ch_n_index = (byte)(j + 1);
