@@ -98,7 +98,7 @@ namespace Sys
             ulReadADCounts = 32768 - (32768 % n);
 
             //启动AD转换
-            if (PCIE9759C.PCIE9759C_StartDeviceAD((IntPtr)hDevice) == false)
+            if (PCIE9759C.PCIE9759C_StartDeviceAD(hDevice) == false)
 	        {
                 System.Console.WriteLine("StartDeviceAD Error... ");
                 _getch();
@@ -137,7 +137,7 @@ namespace Sys
                                 // XOR with 0x8000 flips the top bit, turning a two's-complement
                                 // code into offset binary (0..65535). For example, raw 0x0000
                                 // becomes 32768, which is 0 mV in every range.
-                                data = (UInt16)(((ADBuffer[k]) ^ 0x8000) & 0xFFFF);
+                                data = ADBuffer[k] ^ 0x8000;
 
                                 switch (InputRangeIndex)
                                 {
