@@ -27,7 +27,6 @@ namespace Sys
             UInt32 ulReadADCounts = 0;
             UInt32 ulRetADCounts = 0;
             UInt32 ulAvailADCounts = 0;
-            int i = 0;
             int j = 0;
             int k = 0;
             int data;
@@ -127,7 +126,6 @@ namespace Sys
                         {
                             if (ADPara.bChannelArray[j] == 1)
                             {
-                                i = j;
                                 ch_n_index = (byte)(j + 1);
                                 if(_kbhit() == 1)
                                 {
@@ -159,7 +157,7 @@ namespace Sys
                                         break;
                                 }
 
-                                System.Console.Write("CH{0}={1}    ", i, result);
+                                System.Console.Write("CH{0}={1}    ", j, result);
                                 // After every n samples a scan is complete. The next sample
                                 // restarts at the first enabled channel on a new line.
                                 if (((k + 1) % n) == 0)
