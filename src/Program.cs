@@ -94,7 +94,7 @@ namespace Sys
             // Rounds the request down to a whole number of scans. With n = 4 this gives 32768;
             // with n = 3 it gives 32766. If n were 0 the modulo would throw DivideByZeroException,
             // so at least one channel must be enabled.
-            ulReadADCounts = 32768 - (32768 % n);
+            ulReadADCounts = PCIE9759C.FIFO_IDT7207_LENGTH - (PCIE9759C.FIFO_IDT7207_LENGTH % n);
 
             //启动AD转换
             if (PCIE9759C.PCIE9759C_StartDeviceAD(hDevice) == false)
